@@ -1,6 +1,5 @@
 using ZENMETOR;
 using ZENMETOR.Util;
-using ZENMETOR.Config;
 using System;
 using System.Data;
 using System.Drawing;

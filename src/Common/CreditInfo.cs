@@ -1,13 +1,6 @@
 using ZENMETOR.Util;
 using Models;
 using Models.AdapterExtend;
-using PayPlus;
-using Payment_Simple.PaymentInformation;
-using POPsExtend;
-using popsextend;
-using popsextend.Content.Get;
-using popsextend.Content.Translate;
-using popsextend.popsdesignededitor;
 
 namespace POPsAPI.Common
 {

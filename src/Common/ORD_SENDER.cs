@@ -2,14 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using ZENMETOR.Print;
 using ZENMETOR.Util;
 using Models;
 using Models.AdapterExtend.POPs;
 using Newtonsoft.Json;
 using POPsMiddleEast_Certify.Helper;
 using POPsServiceClient.Models;
-using PrintXP;
 
 namespace POPsAPI.Common
 {

@@ -1,0 +1,7 @@
+namespace POPsAPI.Common
+{
+    public class OrdCommon
+    {
+        public enum TableCheckLockType { Table, CheckNO, Both }
+    }
+}
