@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
-using System.Globalization;
 using POPsAPI.Helper;
 using POPsAPI.Models.Enum;
 using ZENMETOR.Util;
@@ -12,7 +11,7 @@ namespace POPsAPI.Repositories
     {
         public static DateTime ReportDateTime(string hdate)
         {
-            return DateTime.ParseExact(hdate, "yyyyMMdd", CultureInfo.InvariantCulture);
+            return Util.GetDateTimePeriod(SelectedPeriodTabEnum.Day, hdate);
         }
 
         private static DataTable Select(string sql, string from, string to, int round)
