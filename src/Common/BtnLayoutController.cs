@@ -203,12 +203,12 @@ namespace POPsAPI.Common
                                         // Point.Empty marks a slot where no button was registered,
                                         // so nothing is placed there; a control truly at (0,0) is
                                         // treated the same way.
-                                        if (btnLocations[0, z, w] != Point.Empty)
+                                        if (btnLocations[_intpage, z, w] != Point.Empty)
                                         {
                                             // A new copy is created and added on every call, so
                                             // repeated layout passes add more copies.
                                             Control defaultControl = CopyControlObject((Control)_defaultSampleControl);
-                                            defaultControl.Location = btnLocations[0, z, w];
+                                            defaultControl.Location = btnLocations[_intpage, z, w];
 
                                             // The container must be a ScrollableControl or the
                                             // cast throws.
@@ -223,10 +223,10 @@ namespace POPsAPI.Common
                                 }
                                 else
                                 {
-                                    if (btnLocations[0, z, w] != Point.Empty)
+                                    if (btnLocations[_intpage, z, w] != Point.Empty)
                                     {
                                         Control tempControl = (Control)htBtns[drP[0]["CODE"].ToString()];
-                                        tempControl.Location = btnLocations[0, z, w];
+                                        tempControl.Location = btnLocations[_intpage, z, w];
                                         tempControl.Visible = (true);
 
                                         ScrollableControl tempScrollableControl = (ScrollableControl)_container;

@@ -104,6 +104,28 @@ namespace POPsAPI.Tests
         }
 
         [Fact]
+        public void SetButtonLayout_places_each_page_at_the_slots_saved_for_that_page()
+        {
+            var controller = new BtnLayoutController(1, 1, 2, "F1", "D");
+            var a = new POSButton { Location = new Point(10, 10) };
+            var panel = new Panel();
+            panel.Controls.Add(a);
+            controller.AddBtn("A", a, 0, 0, 0);
+            controller.AddBtn("B", new POSButton { Location = new Point(70, 10) }, 0, 0, 1);
+            for (int page = 0; page < 2; page++)
+            {
+                Answer(Rows(FormRow, "Arial", "12", "FF8000", "P1"));
+                Answer(Rows(FormRow, "Arial", "12", "FF8000", "P1"));
+                Answer(Rows("CODE", "A"));
+                Answer(page == 0 ? new System.Data.DataTable[0] : new[] { Rows("CODE", "A") });
+            }
+
+            controller.SetButtonLayout(panel, false, false, null);
+
+            Assert.Equal(new Point(70, 10), a.Location);
+        }
+
+        [Fact]
         public void CopyControlObject_copies_POS_buttons_check_boxes_and_picture_boxes_only()
         {
             var controller = new BtnLayoutController(1, 1, "F1", "D");
