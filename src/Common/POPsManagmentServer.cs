@@ -17,15 +17,19 @@ namespace POPsAPI.Common
     public class POPsManagmentServer
     {
         SignalRManager signalRClient;
+        readonly object signalRLock = new object();
         public SocketManager socketClient;
         public bool CanSendNotification = false;
         public SignalRManager GetSignalRManager()
         {
-            // Blocks the calling thread until reconnection ends; the result is null when
-            // connecting failed.
-            if (signalRClient == null == true || signalRClient.Connected == false)
-                InitallizeSignalR().Wait();
-            return signalRClient;
+            // Blocks the calling thread until reconnection ends, one caller at a time; the result
+            // is null when connecting failed.
+            lock (signalRLock)
+            {
+                if (signalRClient == null == true || signalRClient.Connected == false)
+                    InitallizeSignalR().Wait();
+                return signalRClient;
+            }
         }
         /// <summary>
         /// async void: exceptions from Init are not returned to the caller.
