@@ -1,8 +1,10 @@
 using System;
 using System.Collections;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Linq;
 using System.Data;
+using System.Data.SqlClient;
 using System.Drawing;
 using System.IO;
 using ZENMETOR;
@@ -87,7 +89,13 @@ namespace POPsAPI.Helper
         {
             try
             {
-                ZENMETOR.Util.clsDBProcess.DBExec("update ITEM set " + parameter + " where ITEM_CODE='" + SqlEscape(itemCode) + "'", true);
+                // The clause "COLUMN=value, ..." is split; each value goes as a parameter.
+                Match clause = Regex.Match(parameter, @"^(\s*(?<column>\w+)\s*=\s*(N?'(?<value>([^']|'')*)'|(?<value>[^,']*?))\s*(,|$))+$");
+                if (!clause.Success)
+                    return false;
+                var columns = clause.Groups["column"].Captures.Cast<Capture>().Select((c, i) => c.Value + " = @VALUE" + i);
+                var values = clause.Groups["value"].Captures.Cast<Capture>().Select((c, i) => new SqlParameter("@VALUE" + i, c.Value.Replace("''", "'")));
+                ZENMETOR.Util.clsDBProcess.DBExec("update ITEM set " + string.Join(", ", columns) + " where ITEM_CODE='" + SqlEscape(itemCode) + "'", true, values.ToArray());
                 return true;
             }
             catch
@@ -838,6 +846,7 @@ namespace POPsAPI.Helper
             sbSql.AppendLine();
 
             var i = 1;
+            var itemCodes = new List<SqlParameter>();
             foreach (var item in Items)
             {
                 sbSql.AppendLine("INSERT INTO SAD (");
@@ -854,7 +863,8 @@ namespace POPsAPI.Helper
                 sbSql.AppendLine($", '{ZENMETOR.Util.clsUtil.str2datetime(Date).ToString("yyyyMMdd")}' -- HDATE"); // Parameter
                 sbSql.AppendLine($",  {"@HNO"}  -- HNO"); // Parameter
                 sbSql.AppendLine($", '{i}' -- SNO"); // Parameter
-                sbSql.AppendLine($", '{item.ItemCode}' -- ITEM_CODE"); // Parameter
+                sbSql.AppendLine($", @ITEM_CODE{i} -- ITEM_CODE"); // Parameter
+                itemCodes.Add(new SqlParameter("@ITEM_CODE" + i, item.ItemCode));
                 sbSql.AppendLine($",  {item.Qty}  -- QTY"); // Parameter
                 sbSql.AppendLine($", '{item.UnitCost}' -- PRICE"); // Parameter
                 sbSql.AppendLine($", '{item.Qty * item.UnitCost}' -- AMT"); // Parameter
@@ -863,7 +873,7 @@ namespace POPsAPI.Helper
                 i++;
             }
 
-            ZENMETOR.Util.clsDBProcess.DBExec(sbSql.ToString(), true);
+            ZENMETOR.Util.clsDBProcess.DBExec(sbSql.ToString(), true, itemCodes.ToArray());
 
             return true;
         }

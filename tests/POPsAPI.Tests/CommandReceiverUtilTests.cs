@@ -44,8 +44,10 @@ namespace POPsAPI.Tests
             Assert.Equal("Drinks", ds.Tables[0].Rows[0]["CATEGORY_NAME"]);
             Assert.Equal("2.5", ds.Tables[1].Rows[0]["PRICE"]);
 
-            Assert.True(CommandReceiverUtil.SetChangePriceCommand("PRICE = 3", "10'1"));
-            Assert.Equal("update ITEM set PRICE = 3 where ITEM_CODE='10''1'", Sql(1));
+            Assert.True(CommandReceiverUtil.SetChangePriceCommand("PRICE = 3, COST='1,5'", "10'1"));
+            Assert.Equal("update ITEM set PRICE = @VALUE0, COST = @VALUE1 where ITEM_CODE='10''1'", Sql(1));
+            Assert.Equal("3", Param(1, "@VALUE0"));
+            Assert.Equal("1,5", Param(1, "@VALUE1"));
 
             clsDBProcess.Failure = new System.InvalidOperationException();
             Assert.False(CommandReceiverUtil.SetChangePriceCommand("PRICE = 3", "1"));

@@ -141,7 +141,7 @@ namespace POPsAPI.Tests
             var items = new List<InventoryItem>
             {
                 new InventoryItem { ItemCode = "200001", Qty = 2, UnitCost = 1.5m },
-                new InventoryItem { ItemCode = "200002", Qty = 1, UnitCost = 4m },
+                new InventoryItem { ItemCode = "O'200002", Qty = 1, UnitCost = 4m },
             };
             Assert.True(CommandReceiverUtil.TransferInvItems("2026-12-13", items));
 
@@ -149,7 +149,8 @@ namespace POPsAPI.Tests
             Assert.Contains("DBO.F_GETHNO_SAH('90', '20261213')", sql);
             Assert.Contains(", '7.0' -- AMT", sql);
             Assert.Equal(2, sql.Split(new[] { "INSERT INTO SAD" }, StringSplitOptions.None).Length - 1);
-            Assert.Contains(", '200002' -- ITEM_CODE", sql);
+            Assert.Contains(", @ITEM_CODE2 -- ITEM_CODE", sql);
+            Assert.Equal("O'200002", Param(1, "@ITEM_CODE2"));
             Assert.Contains(", '2' -- SNO", sql);
             Assert.Contains(", '3.0' -- AMT", sql);
         }
