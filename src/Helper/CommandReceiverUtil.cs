@@ -437,9 +437,10 @@ namespace POPsAPI.Helper
 
                 sbSql.AppendLine(" SELECT Isnull(SUM(AMT),0) AS TotalSales ");
                 sbSql.AppendLine(" INTO #T8 FROM SALE_AC ");
+                sbSql.AppendLine(" WHERE HDATE=CONVERT(VARCHAR,GETDATE(),112) ");
 
-                sbSql.AppendLine(" SELECT isnull(sum(TAMT), 0) LastMonth INTO #T9 from SALE_H where DATEPART(Month,Convert(datetime,HDATE))=DATEPART(MONTH,DATEADD(MONTH,-1,GETDATE())) ");
-                sbSql.AppendLine(" SELECT isnull(sum(TAMT), 0) CurrMonth INTO #T10 from SALE_H where DATEPART(Month,Convert(datetime,HDATE))=DATEPART(MONTH,GETDATE()) ");
+                sbSql.AppendLine(" SELECT isnull(sum(TAMT), 0) LastMonth INTO #T9 from SALE_H where DATEPART(Month,Convert(datetime,HDATE))=DATEPART(MONTH,DATEADD(MONTH,-1,GETDATE())) AND DATEPART(YEAR,Convert(datetime,HDATE))=DATEPART(YEAR,DATEADD(MONTH,-1,GETDATE())) ");
+                sbSql.AppendLine(" SELECT isnull(sum(TAMT), 0) CurrMonth INTO #T10 from SALE_H where DATEPART(Month,Convert(datetime,HDATE))=DATEPART(MONTH,GETDATE()) AND DATEPART(YEAR,Convert(datetime,HDATE))=DATEPART(YEAR,GETDATE()) ");
 
 
                 sbSql.AppendLine(" SELECT * FROM #T1");
@@ -789,6 +790,7 @@ namespace POPsAPI.Helper
             sbSql.AppendLine("SELECT HDATE + HNO + CONVERT(VARCHAR, CANCEL_SNO) AS Reciept");
             sbSql.AppendLine("INTO #ExList FROM SALE_AC  ");
             sbSql.AppendLine("WHERE HDATE BETWEEN '" + SqlEscape(datefrom) + "' and '" + SqlEscape(dateto) + "'");
+            sbSql.AppendLine("AND CANCEL_SNO IS NOT NULL");
             sbSql.AppendLine("SELECT SUM(1) CNT,CASE WHEN PAY_TYPE='PY100' THEN 'Cash' WHEN PAY_TYPE='PY101' THEN 'Credit Card' WHEN PAY_TYPE='PY102' THEN 'Cheque' ");
             sbSql.AppendLine("WHEN PAY_TYPE='PY103' THEN 'Gift Card' WHEN PAY_TYPE='PY104' THEN 'House Account' WHEN PAY_TYPE='PY105' THEN 'Points'");
             sbSql.AppendLine("WHEN PAY_TYPE='PY107' THEN 'Charity Donation' END AS Payment, SUBSTRING(PAY_TYPE,3,3) PAY_TYPE");

@@ -28,6 +28,10 @@ namespace POPsAPI.Tests
             Assert.Equal(new[] { "Total Orders", "9" }, stats[1]);
             Assert.Equal(new[] { "Total Check", "7" }, stats[7]);
             Assert.Equal(new[] { "Percentage sales", "100" }, stats[8]);
+            var lines = Sql(0).Split('\n');
+            Assert.Contains("HDATE=CONVERT(VARCHAR,GETDATE(),112)", lines[Array.FindIndex(lines, o => o.Contains("INTO #T8")) + 1]);
+            Assert.Contains("DATEPART(YEAR,Convert(datetime,HDATE))=DATEPART(YEAR,DATEADD(MONTH,-1,GETDATE()))", Sql(0));
+            Assert.Contains("DATEPART(YEAR,Convert(datetime,HDATE))=DATEPART(YEAR,GETDATE())", Sql(0));
             Assert.Null(CommandReceiverUtil.GetStatistcs());
 
             Answer(Rows("TodayBills,TodaySales,MonthSales", "3", "45", "900"));
@@ -63,6 +67,7 @@ namespace POPsAPI.Tests
             Answer(Rows("CNT,Payment,PAY_TYPE", "3", "Cash", "100"));
             Assert.Equal("Cash", CommandReceiverUtil.GetPayType("20261201", "20261213").Rows[0]["Payment"]);
             Assert.Contains("WHERE A.HDATE BETWEEN '20261201' and '20261213'", Sql(5));
+            Assert.Contains("AND CANCEL_SNO IS NOT NULL", Sql(5));
         }
 
         [Fact]
