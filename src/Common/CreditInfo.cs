@@ -18,8 +18,7 @@ namespace POPsAPI.Common
                 return value;
             }
 
-            string resultTemp = "";
-            resultTemp = EncryptDecrypt.DecryptString(value, "CARD_KEY_PLACEHOLDER");
+            string resultTemp = EncryptDecrypt.DecryptString(value, "CARD_KEY_PLACEHOLDER");
             // Decrypted text of four characters or fewer is returned whole.
             if (resultTemp.Length > 4)
             {

@@ -227,8 +227,8 @@ namespace POPsAPI.Helper
             sbSql.AppendLine($"  SET DC_RATE = {dc_rate}");
             sbSql.AppendLine($"	  ,DC_AMT = {dc_amt}");
             sbSql.AppendLine($"	  ,DC_ALL = {dc_amt} + ({dc_rate / 100} * AMT)");
-            sbSql.AppendLine($"	  ,DC_RATE_BAS = ISNULL(@dcRateBas, '')");
-            sbSql.AppendLine($"	  ,DC_AMT_BAS = CASE WHEN @dcRateBas IS NULL THEN @dcAmtBas ELSE NULL END");
+            sbSql.AppendLine("	  ,DC_RATE_BAS = ISNULL(@dcRateBas, '')");
+            sbSql.AppendLine("	  ,DC_AMT_BAS = CASE WHEN @dcRateBas IS NULL THEN @dcAmtBas ELSE NULL END");
             sbSql.AppendLine($"  WHERE SALEDATE = '{SqlEscape(date)}' AND CHECK_NO = '{SqlEscape(checkNo)}'");
 
             clsDBProcess.DBExec(sbSql.ToString(), true);
@@ -840,10 +840,10 @@ namespace POPsAPI.Helper
             sbSql.AppendLine(") VALUES (");
             sbSql.AppendLine("  '90' -- HTYPE"); // Parameter
             sbSql.AppendLine($", '{ZENMETOR.Util.clsUtil.str2datetime(Date).ToString("yyyyMMdd")}' -- HDATE"); // Parameter
-            sbSql.AppendLine($",  {"@HNO"}  -- HNO"); // Parameter
+            sbSql.AppendLine(",  @HNO  -- HNO"); // Parameter
             sbSql.AppendLine($", '{totalCost}' -- AMT"); // Parameter
             sbSql.AppendLine($", '{ZENMETOR.Util.clsUtil.getempno()}' -- REG_EMPCODE"); // Parameter
-            sbSql.AppendLine($",  {"GETDATE()"}  -- REG_DATE"); // Parameter
+            sbSql.AppendLine(",  GETDATE()  -- REG_DATE"); // Parameter
             sbSql.AppendLine(")");
             sbSql.AppendLine();
 
@@ -863,7 +863,7 @@ namespace POPsAPI.Helper
                 sbSql.AppendLine(") VALUES (");
                 sbSql.AppendLine("  '90' -- HTYPE"); // Parameter
                 sbSql.AppendLine($", '{ZENMETOR.Util.clsUtil.str2datetime(Date).ToString("yyyyMMdd")}' -- HDATE"); // Parameter
-                sbSql.AppendLine($",  {"@HNO"}  -- HNO"); // Parameter
+                sbSql.AppendLine(",  @HNO  -- HNO"); // Parameter
                 sbSql.AppendLine($", '{i}' -- SNO"); // Parameter
                 sbSql.AppendLine($", @ITEM_CODE{i} -- ITEM_CODE"); // Parameter
                 itemCodes.Add(new SqlParameter("@ITEM_CODE" + i, item.ItemCode));
@@ -1147,8 +1147,8 @@ namespace POPsAPI.Helper
 
                     ZENMETOR.Util.clsDBProcess.DBSelect(sbSql.ToString(), list, true);
                     String[] rowFields = list[0] as String[];
-                    bool isOrderExist = rowFields[0] == "0" ? false : true;
-                    bool isSaleExist = rowFields[1] == "0" ? false : true;
+                    bool isOrderExist = rowFields[0] != "0";
+                    bool isSaleExist = rowFields[1] != "0";
                     if (isSaleExist)
                     {
                         var regdate = RegistrationHelpers.Util.DateTimeToString(DateTime.Parse(clsDBProcess.DBSelect($"SELECT REG_DATE FROM SALE_H WHERE CHECK_LINK = '{SqlEscape(saledate + checkNo)}'", true)));
@@ -1188,7 +1188,7 @@ namespace POPsAPI.Helper
         }
         public static void AutoUpdate()
         {
-            var cmd = Process.Start(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Update Manager.exe"), "-A");
+            Process.Start(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Update Manager.exe"), "-A");
             Environment.Exit(0);
         }
 
