@@ -104,8 +104,7 @@ namespace POPsAPI.Common
         /// </summary>
         public void SetButtonEnable(object _btn, string _UniqueCode)
         {
-            DataRow[] drP = null;
-            drP = clsConfig.GetBtnLayoutInfo(m_strFormType, m_strBusiType, _UniqueCode, "1");
+            DataRow[] drP = clsConfig.GetBtnLayoutInfo(m_strFormType, m_strBusiType, _UniqueCode, "1");
 
             if (drP.Length == 0)
             {
@@ -181,15 +180,15 @@ namespace POPsAPI.Common
                     }
                     else
                     {
-                        // Dimension 1 is rows (z) and dimension 2 is columns (w).
-                        for (int z = 0; z < btnLocations.GetLength(1); z++)
+                        // Dimension 1 is rows and dimension 2 is columns.
+                        for (int row = 0; row < btnLocations.GetLength(1); row++)
                         {
-                            for (int w = 0; w < btnLocations.GetLength(2); w++)
+                            for (int column = 0; column < btnLocations.GetLength(2); column++)
                             {
-                                drP = clsConfig.GetBtnLayoutInfo(clsUtil.getposid(), m_strFormType, m_strBusiType, w, z, _intpage, "0");
+                                drP = clsConfig.GetBtnLayoutInfo(clsUtil.getposid(), m_strFormType, m_strBusiType, column, row, _intpage, "0");
                                 // On page 1 the slot at column 4, row 1 is skipped and keeps
                                 // whatever is already there.
-                                if (_intpage == 1 && w == 4 && z == 1)
+                                if (_intpage == 1 && column == 4 && row == 1)
                                 {
                                     continue;
                                 }
@@ -203,12 +202,12 @@ namespace POPsAPI.Common
                                         // Point.Empty marks a slot where no button was registered,
                                         // so nothing is placed there; a control truly at (0,0) is
                                         // treated the same way.
-                                        if (btnLocations[_intpage, z, w] != Point.Empty)
+                                        if (btnLocations[_intpage, row, column] != Point.Empty)
                                         {
                                             // A new copy is created and added on every call, so
                                             // repeated layout passes add more copies.
                                             Control defaultControl = CopyControlObject((Control)_defaultSampleControl);
-                                            defaultControl.Location = btnLocations[_intpage, z, w];
+                                            defaultControl.Location = btnLocations[_intpage, row, column];
 
                                             // The container must be a ScrollableControl or the
                                             // cast throws.
@@ -223,11 +222,11 @@ namespace POPsAPI.Common
                                 }
                                 else
                                 {
-                                    if (btnLocations[_intpage, z, w] != Point.Empty)
+                                    if (btnLocations[_intpage, row, column] != Point.Empty)
                                     {
                                         Control tempControl = (Control)htBtns[drP[0]["CODE"].ToString()];
-                                        tempControl.Location = btnLocations[_intpage, z, w];
-                                        tempControl.Visible = (true);
+                                        tempControl.Location = btnLocations[_intpage, row, column];
+                                        tempControl.Visible = true;
 
                                         ScrollableControl tempScrollableControl = (ScrollableControl)_container;
                                         tempScrollableControl.Controls.SetChildIndex(tempControl, 0);

@@ -26,7 +26,7 @@ namespace POPsAPI.Common
             // is null when connecting failed.
             lock (signalRLock)
             {
-                if (signalRClient == null == true || signalRClient.Connected == false)
+                if (signalRClient == null || signalRClient.Connected == false)
                     InitallizeSignalR().Wait();
                 return signalRClient;
             }
@@ -81,11 +81,11 @@ namespace POPsAPI.Common
                 await Initializer.PopsManagementServer.signalRClient.Connect().ConfigureAwait(false);
 
                 var request = new POPsAuthService.Models.POPsData() { productKey = regInfo.Product_Key };
-                var c = REST_Helper.IsbBranchExists(request);
+                var branchExists = REST_Helper.IsbBranchExists(request);
                 // Notifications stay disabled until the branch is confirmed to exist.
-                if (c.Pass)
+                if (branchExists.Pass)
                 {
-                    CanSendNotification = c.Pass;
+                    CanSendNotification = branchExists.Pass;
                 }
             }
             catch
